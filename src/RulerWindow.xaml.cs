@@ -53,6 +53,7 @@ namespace EkgViivain
          this.Deactivated += this.OnDeactivated;
 
          this.PART_ExitButton.Click += this.OnExit;
+         this.PART_OrientationButton.Click += this.OnToggleOrientation;
       }
 
       private bool IsEvaluationOngoing { get; }
