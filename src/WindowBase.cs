@@ -233,8 +233,8 @@ namespace EkgViivain
             {
                // Example: a width gain of 100 gives deltaX = -100 * 41 / 1345, about -3.05. The
                // height gain of about 49.9 gives deltaY of about -8.8.
-               var deltaX = -1 * (newWidth - width) * (this.ResizeReferencePoint.Value.X / this.ResizeReferenceSize.Value.Width);
-               var deltaY = -1 * (newHeight - height) * (this.ResizeReferencePoint.Value.Y / this.ResizeReferenceSize.Value.Height);
+               var deltaX = -1 * (this.View.Width - width) * (this.ResizeReferencePoint.Value.X / this.ResizeReferenceSize.Value.Width);
+               var deltaY = -1 * (this.View.Height - height) * (this.ResizeReferencePoint.Value.Y / this.ResizeReferenceSize.Value.Height);
 
                this.Move(deltaX, deltaY);
             }
