@@ -289,11 +289,11 @@ namespace EkgViivain
 
             // NaN means the view had no explicit size yet, so the first call always counts as a
             // change.
-            success = double.IsNaN(oldWidth) || (Math.Abs(oldWidth - newWidth) > 0) || double.IsNaN(oldHeight) || (Math.Abs(oldHeight - newHeight) > 0);
+            success = double.IsNaN(oldWidth) || (Math.Abs(oldWidth - width) > 0) || double.IsNaN(oldHeight) || (Math.Abs(oldHeight - height) > 0);
 
             if (success)
             {
-               this.OnSizeChanged(newWidth, newHeight);
+               this.OnSizeChanged(width, height);
             }
          }
 

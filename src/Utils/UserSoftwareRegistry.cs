@@ -100,17 +100,10 @@ namespace EkgViivain.Utils
 
             // The key is opened writable if it exists and is created otherwise. Any failure,
             // including denied access, makes this method return false.
-            using (var regKey = Registry.CurrentUser.OpenSubKey(relativePath, RegistryKeyPermissionCheck.ReadWriteSubTree))
+            using (var regKey = Registry.CurrentUser.OpenSubKey(relativePath, RegistryKeyPermissionCheck.ReadWriteSubTree) ?? Registry.CurrentUser.CreateSubKey(relativePath))
             {
-               var subKey = regKey;
-
-               if (subKey == null)
-               {
-                  subKey = Registry.CurrentUser.CreateSubKey(relativePath);
-               }
-
                // Values are always stored as strings, so readers must parse them back.
-               subKey.SetValue(key, value, RegistryValueKind.String);
+               regKey.SetValue(key, value, RegistryValueKind.String);
 
                success = true;
             }
