@@ -81,16 +81,13 @@ namespace EkgViivain
 
       private void OnKeyDown(object sender, KeyEventArgs args)
       {
-         // WPF Key values 35 to 43 are the top-row digits D1 to D9.
-         var key = (byte)args.Key;
-
          var isCtrlDown = Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl);
 
-         if (key >= 35 && key <= 43)
+         if (args.Key >= Key.D1 && args.Key <= Key.D9)
          {
             // D1 gives 0.1 and D9 gives 0.9, so the background never becomes fully opaque or fully
             // clear from the keyboard.
-            var opacity = (key - 34) / 10d;
+            var opacity = (args.Key - Key.D0) / 10d;
 
             this.SetOpacity(opacity);
          }
