@@ -27,7 +27,7 @@ namespace EkgViivain
       private static readonly double ResizeRefPointX = 41;
       private static readonly double ResizeRefPointY = 118;
 
-      private static readonly Color DefaultBackground = Color.FromRgb(255, 255, 255);
+      private static readonly Color DefaultBackground = Colors.White;
       private static readonly double DefaultOpacity = 0.7;
 
       public RulerWindow(WindowSettings settings, bool isEvaluationOngoing)
